@@ -256,4 +256,52 @@ namespace SydaTia.Game
         }
     }
 
+    /// <summary>
+    /// Puts a hand on the node and ends the step when its button is clicked.
+    /// </summary>
+    public class MilkGuideHandCommand : AbstractGuideCommand
+    {
+        IUINodeFinder m_Finder;
+        Button m_TargetButton;
+        GameObject m_Hand;
+
+        public override void SetParam(object[] pv)
+        {
+            m_Finder = pv[0] as IUINodeFinder;
+        }
+
+        protected override void OnStart()
+        {
+            // Like ToggleCommand, a missing node leaves the step to the other commands.
+            Transform node = m_Finder.FindNode(false);
+            if (node == null)
+            {
+                return;
+            }
+            m_Hand = GameObjectPoolMgr.S.Allocate("GuideHand");
+            m_Hand.transform.SetParent(node, false);
+            m_TargetButton = node.GetComponent<Button>();
+            m_TargetButton.onClick.AddListener(OnClickTarget);
+        }
+
+        protected override void OnFinish(bool forceClean)
+        {
+            if (m_TargetButton != null)
+            {
+                m_TargetButton.onClick.RemoveListener(OnClickTarget);
+                m_TargetButton = null;
+            }
+            if (m_Hand != null)
+            {
+                GameObjectPoolMgr.S.Recycle(m_Hand);
+                m_Hand = null;
+            }
+        }
+
+        void OnClickTarget()
+        {
+            FinishStep();
+        }
+    }
+
 }

@@ -393,4 +393,44 @@ namespace SydaTia.Game
         {
         }
     }
+
+    /// <summary>
+    /// Ready once the skill of the given id (as AddSkill takes it) has been won; rechecked on
+    /// RefreshSkill.
+    /// </summary>
+    public class UseSkillTrigger : ITrigger
+    {
+        System.Action<bool, ITrigger> m_Listener;
+        int m_SkillId;
+
+        public bool isReady
+        {
+            get
+            {
+                return DataClassHandler<GameData>.data.gardenData.skillNums != null && DataClassHandler<GameData>.data.gardenData.skillNums.Contains(m_SkillId);
+            }
+        }
+
+        public void SetParam(object[] param)
+        {
+            m_SkillId = int.Parse(param[0].ToString());
+        }
+
+        public void Start(System.Action<bool, ITrigger> l)
+        {
+            m_Listener = l;
+            TSingleton<EventSystem>.S.Register(EventID.RefreshSkill, OnEventListerner);
+        }
+
+        public void Stop()
+        {
+            m_Listener = null;
+            TSingleton<EventSystem>.S.UnRegister(EventID.RefreshSkill, OnEventListerner);
+        }
+
+        void OnEventListerner(int key, params object[] args)
+        {
+            m_Listener(isReady, this);
+        }
+    }
 }

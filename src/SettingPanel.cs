@@ -105,6 +105,7 @@ namespace SydaTia.Game
 
 		private void OnRateButtonClick()
 		{
+			TMonoSingleton<UIMgr>.S.OpenPanel(UIID.RatePanel);
 		}
 
 		/// <summary>
