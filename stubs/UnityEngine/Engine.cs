@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
         static readonly List<Action> s_Resets = new List<Action>();
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         internal static double s_Time;
         static double s_FixedTime;
         static long s_Frame;
@@ -226,7 +226,7 @@ namespace UnityEngine
         /// </summary>
         internal static MethodInfo FindMethod(Type type, string name, params Type[] args)
         {
-            string key = type.FullName + ":" + name;
+            (Type, string) key = (type, name);
             MethodInfo m;
             if (s_Methods.TryGetValue(key, out m))
             {
