@@ -14,14 +14,10 @@ namespace SydaTia.Game
 
     public static class TDBallTable
     {
-        static List<TDBall> s_Data;
+        static readonly List<TDBall> s_Data = TableLoader.Load<List<TDBall>>("ball");
 
         public static TDBall GetData(int id)
         {
-            if (s_Data == null)
-            {
-                s_Data = TableLoader.Load<List<TDBall>>("ball");
-            }
             return s_Data.Find(b => b.id == id);
         }
     }
@@ -41,14 +37,10 @@ namespace SydaTia.Game
 
     public static class TDBallUpgradeTable
     {
-        static List<TDBallUpgrade> s_Data;
+        static readonly List<TDBallUpgrade> s_Data = TableLoader.Load<List<TDBallUpgrade>>("ballupgrade");
 
         public static Dictionary<int, TDBallUpgrade> GetTypeUpgrades(int ballId)
         {
-            if (s_Data == null)
-            {
-                s_Data = TableLoader.Load<List<TDBallUpgrade>>("ballupgrade");
-            }
             Dictionary<int, TDBallUpgrade> upgrades = new Dictionary<int, TDBallUpgrade>();
             foreach (TDBallUpgrade row in s_Data.FindAll(r => r.ballId == ballId))
             {
@@ -72,14 +64,10 @@ namespace SydaTia.Game
 
     public static class TDCapacityupgradeTable
     {
-        static List<TDCapacityupgrade> s_Data;
+        static readonly List<TDCapacityupgrade> s_Data = TableLoader.Load<List<TDCapacityupgrade>>("capacityupgrade");
 
         public static TDCapacityupgrade GetData(int rate)
         {
-            if (s_Data == null)
-            {
-                s_Data = TableLoader.Load<List<TDCapacityupgrade>>("capacityupgrade");
-            }
             return s_Data[rate];
         }
     }
@@ -98,18 +86,6 @@ namespace SydaTia.Game
 
     public static class TDUpgradeItemsTable
     {
-        static List<TDUpgradeItems> s_Data;
-
-        public static List<TDUpgradeItems> dataList
-        {
-            get
-            {
-                if (s_Data == null)
-                {
-                    s_Data = TableLoader.Load<List<TDUpgradeItems>>("upgradeitems");
-                }
-                return s_Data;
-            }
-        }
+        public static readonly List<TDUpgradeItems> dataList = TableLoader.Load<List<TDUpgradeItems>>("upgradeitems");
     }
 }

@@ -220,39 +220,30 @@ namespace Qarth
 
     public static class TDConstTable
     {
-        static Dictionary<string, string> s_Data;
-
-        static Dictionary<string, string> Data
-        {
-            get { return s_Data ?? (s_Data = TableLoader.Load<Dictionary<string, string>>("const")); }
-        }
+        static readonly Dictionary<string, string> s_Data = TableLoader.Load<Dictionary<string, string>>("const");
 
         public static string QueryString<T>(T key, string defaultValue = "")
         {
             string value;
-            return Data.TryGetValue(key.ToString(), out value) ? value : defaultValue;
+            return s_Data.TryGetValue(key.ToString(), out value) ? value : defaultValue;
         }
 
         public static float QueryFloat<T>(T key, float defaultValue = 0)
         {
             string value;
-            return Data.TryGetValue(key.ToString(), out value) ? (float)Helper.String2Double(value) : defaultValue;
+            return s_Data.TryGetValue(key.ToString(), out value) ? (float)Helper.String2Double(value) : defaultValue;
         }
     }
 
     public static class TDLanguageTable
     {
-        static Dictionary<string, string> s_Data;
+        static readonly Dictionary<string, string> s_Data = TableLoader.Load<Dictionary<string, string>>("language");
 
         /// <summary>
         /// The text for a key, or the key itself when the table has none.
         /// </summary>
         public static string Get(string key)
         {
-            if (s_Data == null)
-            {
-                s_Data = TableLoader.Load<Dictionary<string, string>>("language");
-            }
             string value;
             return s_Data.TryGetValue(key, out value) ? value : key;
         }
