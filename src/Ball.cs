@@ -342,9 +342,6 @@ namespace SydaTia.Game
         {
             int level = DataClassHandler<GameData>.data.gardenData.pipeDataList[id].level;
             Dictionary<int, TDBallUpgrade> typeBallAttrs = TDBallUpgradeTable.GetTypeUpgrades(id);
-            // Uses m_MaxDistance as it stands before this call. On first Init it is still zero.
-            m_MaxSpeed = UnityExtensions.GetVelocity(Physics2D.gravity.y * m_SpeedUp, m_MaxDistance);
-            m_SpeedLimitUp = m_MaxSpeed;
             //计算出角色的相关属性值
             double tmpScore = UnityExtensions.GetPowNumber(1+ typeBallAttrs[1].upData, level);
             m_Score = Helper.String2Double(typeBallAttrs[1].initData) * tmpScore;
@@ -358,6 +355,9 @@ namespace SydaTia.Game
             more_distance = Mathf.Clamp(more_distance, 0, typeBallAttrs[0].limitData);
             // Converts table distance to world units. Example: 100 gives 1.3.
             m_MaxDistance = more_distance * 0.013f;
+            // Launch speed follows the new height, so the ball bounces up to it.
+            m_MaxSpeed = UnityExtensions.GetVelocity(Physics2D.gravity.y * m_SpeedUp, m_MaxDistance);
+            m_SpeedLimitUp = m_MaxSpeed;
             m_TxtTrans.text = string.Format("{0}", more_distance);
             m_TxtTrans.transform.localPosition = new Vector3(0, m_MaxDistance + m_GroundTrs.transform.position.y + 1, 0);
             //判断小球的等级然后判断小球相关属性和特效效果

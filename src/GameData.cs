@@ -153,6 +153,8 @@ public class GameData: IDataClass
     /// <param name="count"></param>
     public void AddGoldCount(BigInteger count)
     {
+        // Loads the cache from strCoins so the addition starts from the stored value.
+        GetCoins();
         m_GoldCount += count;
         // Coins never go below zero; a large negative amount just empties the balance.
         if (m_GoldCount < 0)
@@ -496,9 +498,10 @@ public class GardenData : DataDirtyHandler
     public PipeData InitItem(int itemId)
     {
         PipeData data = new PipeData(itemId);
-        pipeDataList.Add(data);
-        // GetMap also creates pipeDataList when it is null. Adding an id already present throws.
+        // GetMap builds the map from the list, creating it when null, before the new pipe joins
+        // both. Adding an id already present throws.
         GetMap().Add(itemId, data);
+        pipeDataList.Add(data);
         data.SetDirtyRecorder(m_Recorder);
         SetDataDirty();
         return data;

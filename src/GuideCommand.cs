@@ -100,6 +100,7 @@ namespace SydaTia.Game
 
         protected override void OnFinish(bool forceClean)
         {
+            TSingleton<EventSystem>.S.UnRegister(EventID.ClickJump, OnEventListerner);
             (TMonoSingleton<UIMgr>.S.FindPanel(UIID.GamingPanel) as GamingPanel).HideGuideBtn();
         }
 

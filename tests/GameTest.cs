@@ -104,6 +104,20 @@ namespace SydaTia.Game.Tests
             return go != null && go.activeInHierarchy;
         }
 
+        /// <summary>
+        /// The highest the object gets in the next two seconds.
+        /// </summary>
+        protected static float Peak(Transform target)
+        {
+            float top = float.MinValue;
+            for (int i = 0; i < 120; i++)
+            {
+                Engine.Step();
+                top = Math.Max(top, target.position.y);
+            }
+            return top;
+        }
+
         protected static bool IsOpen(UIID id)
         {
             return TMonoSingleton<UIMgr>.S.FindPanel(id) != null;

@@ -196,6 +196,11 @@ namespace SydaTia.Game.Tests
             Assert.True(guide.finished);
             Assert.False(Shown("GamingPanel/m_GuideBtn"));
 
+            // A finished step no longer hears the jump.
+            (TMonoSingleton<UIMgr>.S.FindPanel(UIID.GamingPanel) as GamingPanel).ShowGuideBtn();
+            Tap("GamingPanel/m_BtnJump");
+            Assert.True(Shown("GamingPanel/m_GuideBtn"));
+
             GuideStep hand = Run(new MilkGuideHandCommand(), new UINodeFinder("GamingPanel/m_BtnSetting"));
             Assert.True(Shown("GamingPanel/m_BtnSetting/GuideHand"));
             Assert.False(hand.finished);

@@ -95,6 +95,9 @@ namespace SydaTia.Game.Tests
             Assert.Equal("250", Data.GetExps().ToString());
             Assert.Equal(2, Garden.pipeDataList[0].level);
             Assert.Single(TSingleton<GardenMgr>.S.Pipes);
+            // Coins added after the reload start from the saved 1000.
+            Data.AddGoldCount(5);
+            Assert.Equal("1005", Data.strCoins);
             Assert.NotEqual(string.Empty, GameData.LastPlayTimeString);
         }
 
@@ -119,6 +122,19 @@ namespace SydaTia.Game.Tests
             Assert.Equal(new[] { 1, 2, 3 }, Garden.skillNums);
             Assert.Equal(new[] { 0, 0, 0 }, new[] { Garden.powerUsed, Garden.speedUpUsed, Garden.radiusMaxUsed });
             Assert.Equal(7.5f, garden.Pipes[3].transform.position.x);
+
+            // Level 10 raises the height by 10 of 100, and a running ball bounces that much higher.
+            Garden.AddJumpTime(60);
+            garden.OnSkillEffectCheck(SkillType.AutoJump);
+            Transform ball = garden.Pipes[0].ball.transform;
+            float before = Peak(ball);
+            garden.AddLevel(0, 4);
+            Assert.InRange(Peak(ball) - before, 0.11f, 0.15f);
+
+            // A garden whose map was never built takes its first pipe too.
+            GardenData fresh = new GardenData();
+            fresh.InitItem(0);
+            Assert.Same(fresh.pipeDataList[0], fresh.GetItem(0));
         }
 
         [Fact]
