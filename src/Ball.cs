@@ -41,7 +41,7 @@ namespace SydaTia.Game
         float m_CurrentScale;//大小
 
         bool m_IsStart;//是否已开始
-        int m_RotateDeriction = 1;//旋转方向
+        int m_RotateDirection = 1;//旋转方向
 
         float m_MaxDistance;//最大距离
         double m_Score;//分数设置
@@ -53,20 +53,20 @@ namespace SydaTia.Game
         int m_JumpCount;//跳动的次数
         int m_HeightCount;//每10级增加的高度层数
         ParticleSystem m_EffectFireObj;//火焰的特效
-        Transform m_EffectFireChilden;
+        Transform m_EffectFireChild;
         int m_id;
         bool m_IsGuide;
 	private int m_downtimes;
     private float m_SlowDownRate;
     private bool m_IsClick;
-    private int m_IntClick;//计时器的id
+    private int m_ClickTimerId;//计时器的id
     int m_AudioId;
 
     public void Init(PipeData data, Pipe pipe)
         {
             m_id = data.id;
             m_IsClick = false;
-            m_IntClick = -1;
+            m_ClickTimerId = -1;
             m_IsGuide = false;
             m_AutoJump = false;
             m_PowerRate = 1;
@@ -80,7 +80,7 @@ namespace SydaTia.Game
             m_DownSprite = loader.LoadSync("game-expression-pengzhuang") as Sprite;
             // Sets the pipe's stats for this ball before ResetHeight uses m_MaxDistance and
             // m_MaxSpeed.
-            UpdataData(m_id);
+            UpdateData(m_id);
             ResetHeight();
             // At pipe 0 level 0 the ball starts on the ground; otherwise it starts at a random
             // height below its maximum.
@@ -98,7 +98,7 @@ namespace SydaTia.Game
         }
         void Update()
         {
-            SetEffectDeriction();
+            SetEffectDirection();
             SetShadow();
         }
         void FixedUpdate()
@@ -182,14 +182,14 @@ namespace SydaTia.Game
             }            
         }
 
-        void Rotcate()
+        void Rotate()
         {
             m_Body.DOKill();
-            m_Body.DOLocalRotate(m_Body.localEulerAngles+new Vector3(0, 0, UnityEngine.Random.Range(20,40))*m_RotateDeriction, 6, RotateMode.Fast).SetEase(Ease.OutCubic);
+            m_Body.DOLocalRotate(m_Body.localEulerAngles+new Vector3(0, 0, UnityEngine.Random.Range(20,40))*m_RotateDirection, 6, RotateMode.Fast).SetEase(Ease.OutCubic);
             Debug.Log(m_Body.localEulerAngles.z);
             if(m_Body.localEulerAngles.z>=-90f|| m_Body.localEulerAngles.z<=90f)
             {
-                m_RotateDeriction = m_RotateDeriction * -1;
+                m_RotateDirection = m_RotateDirection * -1;
             }
         }
         /// <summary>
@@ -200,13 +200,13 @@ namespace SydaTia.Game
             ScoreTextHandler textHandler = WorldUIPanel.S.AllocateScoreText(transform);
             // Example: m_Score 100, 10 jumps, power 2, radius 1 gives 100*0.9*2 = 180. Each jump
             // takes off 1%.
-            BigInteger temp = new BigInteger((m_Score * (1f- m_JumpCount * 0.01f) * m_PowerRate * m_RadiusMax).ToString("#0"));
+            BigInteger score = new BigInteger((m_Score * (1f- m_JumpCount * 0.01f) * m_PowerRate * m_RadiusMax).ToString("#0"));
 
             // Every scoring landing earns at least 1.
-            temp = temp < 1 ? 1 : temp;
-            textHandler.Show(temp);
-            PlayerInfoMgr.AddExps(temp);
-            DataClassHandler<GameData>.data.gardenData.pipeDataList[m_id].AddStatistics(temp);
+            score = score < 1 ? 1 : score;
+            textHandler.Show(score);
+            PlayerInfoMgr.AddExps(score);
+            DataClassHandler<GameData>.data.gardenData.pipeDataList[m_id].AddStatistics(score);
         }
         /// <summary>
         /// 重置高度
@@ -266,13 +266,13 @@ namespace SydaTia.Game
                     }
                     else
                     {
-                        RecyleFireEffect();
+                        RecycleFireEffect();
                     }
                     break;
                 case SkillType.RadiusMax:
                     if (m_RadiusMax!=TSingleton<GardenMgr>.S.radiusMaxRate)
                     {
-                        TMonoSingleton<EffectContol>.S.PlayEffect(this.transform, Vector3.zero, "Effect_Bomb");
+                        TMonoSingleton<EffectContol>.S.PlayEffect(transform, Vector3.zero, "Effect_Bomb");
                     }
                     m_RadiusMax = TSingleton<GardenMgr>.S.radiusMaxRate;
                     // Grow boost size wins over the level size; without it the ball goes back to
@@ -300,10 +300,10 @@ namespace SydaTia.Game
 	    {
              // A second tap cancels the pending reset and restores the boost state before stacking
              // again.
-             if(m_IntClick>0)
+             if(m_ClickTimerId>0)
 	       {
-                TMonoSingleton<Timer>.S.Cancel(m_IntClick);
-                OnResetStatues(0);
+                TMonoSingleton<Timer>.S.Cancel(m_ClickTimerId);
+                OnResetStatus(0);
             }
             m_IsClick = true;
             m_AutoJump = true;
@@ -323,12 +323,12 @@ namespace SydaTia.Game
             m_SpeedLimitUp = m_MaxSpeed;
 
             // The tap's effect lasts 1 s, then CheckAllSkill restores the normal boost state.
-            m_IntClick=TMonoSingleton<Timer>.S.Post2Really(OnResetStatues, 1, 1);
+            m_ClickTimerId=TMonoSingleton<Timer>.S.Post2Really(OnResetStatus, 1, 1);
 
 
         }
 
-        void OnResetStatues(int count)
+        void OnResetStatus(int count)
         {
             CheckAllSkill();
         }
@@ -338,27 +338,23 @@ namespace SydaTia.Game
             return m_MaxDistance;
         }
         //更新数据
-        public void UpdataData(int id)
+        public void UpdateData(int id)
         {
             int level = DataClassHandler<GameData>.data.gardenData.pipeDataList[id].level;
             Dictionary<int, TDBallUpgrade> typeBallAttrs = TDBallUpgradeTable.GetTypeUpgrades(id);
             //计算出角色的相关属性值
-            double tmpScore = UnityExtensions.GetPowNumber(1+ typeBallAttrs[1].upData, level);
-            m_Score = Helper.String2Double(typeBallAttrs[1].initData) * tmpScore;
+            m_Score = Helper.String2Double(typeBallAttrs[1].initData) * UnityExtensions.GetPowNumber(1 + typeBallAttrs[1].upData, level);
             // Height rises one step every 10 levels, for example level 25 gives 2 steps.
             m_HeightCount = level / 10;
-            float more_distance = Helper.String2Int(typeBallAttrs[0].initData) ;
-            float temp = m_HeightCount * typeBallAttrs[0].upData;
-
-            
-            more_distance += temp;
-            more_distance = Mathf.Clamp(more_distance, 0, typeBallAttrs[0].limitData);
+            float moreDistance = Helper.String2Int(typeBallAttrs[0].initData) ;
+            moreDistance += m_HeightCount * typeBallAttrs[0].upData;
+            moreDistance = Mathf.Clamp(moreDistance, 0, typeBallAttrs[0].limitData);
             // Converts table distance to world units. Example: 100 gives 1.3.
-            m_MaxDistance = more_distance * 0.013f;
+            m_MaxDistance = moreDistance * 0.013f;
             // Launch speed follows the new height, so the ball bounces up to it.
             m_MaxSpeed = UnityExtensions.GetVelocity(Physics2D.gravity.y * m_SpeedUp, m_MaxDistance);
             m_SpeedLimitUp = m_MaxSpeed;
-            m_TxtTrans.text = string.Format("{0}", more_distance);
+            m_TxtTrans.text = string.Format("{0}", moreDistance);
             m_TxtTrans.transform.localPosition = new Vector3(0, m_MaxDistance + m_GroundTrs.transform.position.y + 1, 0);
             //判断小球的等级然后判断小球相关属性和特效效果
             m_CurrentScale = level * 0.005f + 0.9f;
@@ -377,10 +373,10 @@ namespace SydaTia.Game
                 m_EffectFireObj.transform.SetParent(transform);
                 m_EffectFireObj.transform.localPosition = new Vector3(0, 0.16f, 0);
                 m_EffectFireObj.transform.localScale = new Vector3(1, 0, 1);
-                m_EffectFireChilden = m_EffectFireObj.transform.Find("Sparkles");
+                m_EffectFireChild = m_EffectFireObj.transform.Find("Sparkles");
             }
         }
-        void RecyleFireEffect()
+        void RecycleFireEffect()
         {
             if (m_EffectFireObj != null)
             {
@@ -388,7 +384,7 @@ namespace SydaTia.Game
                 m_EffectFireObj = null;
             }
         }
-        void SetEffectDeriction()
+        void SetEffectDirection()
         {
             if (m_EffectFireObj != null)
             {
@@ -399,14 +395,14 @@ namespace SydaTia.Game
                 {
                     main.startRotation = 3.17f;
                     shape.rotation = new Vector3(180, 0, 0);
-                    m_EffectFireChilden.transform.localRotation = Quaternion.Euler(new Vector3(180, 0, 0));
+                    m_EffectFireChild.transform.localRotation = Quaternion.Euler(new Vector3(180, 0, 0));
                     m_EffectFireObj.transform.localPosition = new Vector3(0, -0.16f, 0);
                 }
                 else
                 {
                     main.startRotation = 0;
                     shape.rotation = new Vector3(-180, 0, 0);
-                    m_EffectFireChilden.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                    m_EffectFireChild.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                     m_EffectFireObj.transform.localPosition = new Vector3(0, 0.16f, 0);
                 }
             }

@@ -107,7 +107,7 @@ namespace SydaTia.Game
         public void AddLevel(int id, int levelNum)
         {
             Garden.GetItem(id).AddLevel(levelNum);
-            m_Pipes[id].ball.UpdataData(id);
+            m_Pipes[id].ball.UpdateData(id);
             TSingleton<EventSystem>.S.Send(EventID.PipeUpdate);
         }
 
