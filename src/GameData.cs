@@ -252,14 +252,13 @@ public class GameData: IDataClass
     public void AddCapLevel(int level)
     {
         capLevel += level;
-        int temp = 0  ;
+        int levelInRow = 0;
         // From rate 9 on, the table is no longer walked. Capacity stays fixed at initCapacity of
         // row rate-1.
         if (rate >= 9)
         {
-            TDCapacityupgrade data1 = TDCapacityupgradeTable.GetData(rate - 1);
-            BigInteger temp1 = new BigInteger((Helper.String2Double(data1.initCapacity) * 1).ToString("#0"));
-            m_Capacity = temp1;
+            TDCapacityupgrade lastRow = TDCapacityupgradeTable.GetData(rate - 1);
+            m_Capacity = new BigInteger(Helper.String2Double(lastRow.initCapacity).ToString("#0"));
             strCapacity = m_Capacity.ToString();
             TSingleton<EventSystem>.S.Send(EventID.OnCapacityAdd);
             SetDataDirty();
@@ -284,19 +283,18 @@ public class GameData: IDataClass
         }
         if (rate <= 0)
         {
-            temp = capLevel;
+            levelInRow = capLevel;
         }
         else
         {
-            // temp is the level counted from the end of the previous row. At rate 0 it is counted
-            // from zero.
-            temp = capLevel - TDCapacityupgradeTable.GetData(rate - 1).capLevel;
+            // The level is counted from the end of the previous row. At rate 0 it is counted from
+            // zero.
+            levelInRow = capLevel - TDCapacityupgradeTable.GetData(rate - 1).capLevel;
         }
         
-        // Example: initCapacity "300", upFirst 1, upData 0.5, temp 3 gives 300*(1+2*0.5) = 600.
-        // The result is rounded to a whole number.
-        BigInteger m_Temp = new BigInteger((Helper.String2Double(data.initCapacity) * (data.upFirst + (temp - 1) * data.upData)).ToString("#0"));
-        m_Capacity = m_Temp;
+        // Example: initCapacity "300", upFirst 1, upData 0.5, levelInRow 3 gives 300*(1+2*0.5) =
+        // 600. The result is rounded to a whole number.
+        m_Capacity = new BigInteger((Helper.String2Double(data.initCapacity) * (data.upFirst + (levelInRow - 1) * data.upData)).ToString("#0"));
         strCapacity = m_Capacity.ToString();
         TSingleton<EventSystem>.S.Send(EventID.OnCapacityAdd);
         SetDataDirty();
