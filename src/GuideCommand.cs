@@ -59,13 +59,13 @@ namespace SydaTia.Game
         protected override void OnStart()
         {
             // If the node isn't found, the step stays open. The node must carry an UpgradeItem.
-            RectTransform level = m_Finder.FindNode(false) as RectTransform;
-            if (level == null)
+            RectTransform node = m_Finder.FindNode(false) as RectTransform;
+            if (node == null)
             {
                 return;
             }
 
-            level.transform.GetComponent<UpgradeItem>().ResetTime();
+            node.transform.GetComponent<UpgradeItem>().ResetTime();
 
             FinishStep();
         }
@@ -95,16 +95,16 @@ namespace SydaTia.Game
         {
             (TMonoSingleton<UIMgr>.S.FindPanel(UIID.GamingPanel) as GamingPanel).ShowGuideBtn();
             // The step finishes on the next ClickJump event.
-            TSingleton<EventSystem>.S.Register(EventID.ClickJump, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.ClickJump, OnEventListener);
         }
 
         protected override void OnFinish(bool forceClean)
         {
-            TSingleton<EventSystem>.S.UnRegister(EventID.ClickJump, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.ClickJump, OnEventListener);
             (TMonoSingleton<UIMgr>.S.FindPanel(UIID.GamingPanel) as GamingPanel).HideGuideBtn();
         }
 
-        private void OnEventListerner(int key, params object[] args)
+        private void OnEventListener(int key, params object[] args)
         {
             FinishStep();
             (TMonoSingleton<UIMgr>.S.FindPanel(UIID.GamingPanel) as GamingPanel).HideGuideBtn();
@@ -219,13 +219,13 @@ namespace SydaTia.Game
         {
             // If the node or its Toggle is missing, no listener is added and this command never
             // finishes the step itself.
-            Transform mNode = m_Finder.FindNode(false);
-            if (mNode == null)
+            Transform node = m_Finder.FindNode(false);
+            if (node == null)
             {
                 return;
             }
 
-            m_TargetToggle = mNode.GetComponent<Toggle>();
+            m_TargetToggle = node.GetComponent<Toggle>();
             if (m_TargetToggle == null)
             {
                 return;

@@ -28,20 +28,20 @@ namespace SydaTia.Game
         {
             m_Listener = l;
 
-            TSingleton<EventSystem>.S.Register(EventID.AddNewPipe, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.AddNewPipe, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
 
-            TSingleton<EventSystem>.S.UnRegister(EventID.AddNewPipe, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.AddNewPipe, OnEventListener);
         }
 
         /// <summary>
         /// The listener gets false as well as true, so it learns when the condition stops holding.
         /// </summary>
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             if (isReady)
             {
@@ -77,17 +77,17 @@ namespace SydaTia.Game
         {
             m_Listener = l;
 
-            TSingleton<EventSystem>.S.Register(EventID.BuildGuide, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.BuildGuide, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
 
-            TSingleton<EventSystem>.S.UnRegister(EventID.BuildGuide, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.BuildGuide, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             if (isReady)
             {
@@ -130,17 +130,17 @@ namespace SydaTia.Game
         public void Start(System.Action<bool, ITrigger> l)
         {
             m_Listener = l;
-            TSingleton<EventSystem>.S.Register(EventID.OnCoinsAdd, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.OnCoinsAdd, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
 
-            TSingleton<EventSystem>.S.UnRegister(EventID.OnCoinsAdd, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnCoinsAdd, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             if (isReady)
             {
@@ -175,19 +175,19 @@ namespace SydaTia.Game
         public void Start(System.Action<bool, ITrigger> l)
         {
             m_Listener = l;
-            TSingleton<EventSystem>.S.Register(EngineEventID.OnPanelUpdate, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EngineEventID.OnPanelUpdate, OnEventListener);
             // Checks once right away, so a panel that is already open counts without waiting for
             // the next update.
-            OnEventListerner(0);
+            OnEventListener(0);
         }
 
         public void Stop()
         {
             m_Listener = null;
-            TSingleton<EventSystem>.S.UnRegister(EngineEventID.OnPanelUpdate, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EngineEventID.OnPanelUpdate, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             // Guards against calls that arrive after Stop has cleared the listener.
             if (m_Listener == null)
@@ -243,16 +243,16 @@ namespace SydaTia.Game
         public void Start(System.Action<bool, ITrigger> l)
         {
             m_Listener = l;
-            TSingleton<EventSystem>.S.Register(EventID.PipeUpdate, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.PipeUpdate, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
-            TSingleton<EventSystem>.S.UnRegister(EventID.PipeUpdate, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.PipeUpdate, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             if (isReady)
             {
@@ -298,17 +298,17 @@ namespace SydaTia.Game
         public void Start(System.Action<bool, ITrigger> l)
         {
             m_Listener = l;
-            TSingleton<EventSystem>.S.Register(EventID.OnCoinsAdd, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.OnCoinsAdd, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
 
-            TSingleton<EventSystem>.S.UnRegister(EventID.OnCoinsAdd, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnCoinsAdd, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             if (isReady)
             {
@@ -419,16 +419,16 @@ namespace SydaTia.Game
         public void Start(System.Action<bool, ITrigger> l)
         {
             m_Listener = l;
-            TSingleton<EventSystem>.S.Register(EventID.RefreshSkill, OnEventListerner);
+            TSingleton<EventSystem>.S.Register(EventID.RefreshSkill, OnEventListener);
         }
 
         public void Stop()
         {
             m_Listener = null;
-            TSingleton<EventSystem>.S.UnRegister(EventID.RefreshSkill, OnEventListerner);
+            TSingleton<EventSystem>.S.UnRegister(EventID.RefreshSkill, OnEventListener);
         }
 
-        void OnEventListerner(int key, params object[] args)
+        void OnEventListener(int key, params object[] args)
         {
             m_Listener(isReady, this);
         }
