@@ -54,14 +54,14 @@ namespace SydaTia.Game
                         TDCapacityupgrade capacity = TDCapacityupgradeTable.GetData(DataClassHandler<GameData>.data.GetRate);
                         // Reward = upMoney × capLevel × 3, rounded to a whole number by "#0"
                         // before being parsed. For example, upMoney 150 and capLevel 4 gives 1800.
-                        this.m_RewardEnergy = new BigInteger(((Helper.String2Double(capacity.upMoney) * DataClassHandler<GameData>.data.capLevel) * 3).ToString("#0"));
-                        this.m_Energy.text = StringHelper.FormatBigMoney(this.m_RewardEnergy);
-                        this.m_EnergyGet.SetActive(true);
-                        this.m_LevelUpGet.SetActive(false);
+                        m_RewardEnergy = new BigInteger(((Helper.String2Double(capacity.upMoney) * DataClassHandler<GameData>.data.capLevel) * 3).ToString("#0"));
+                        m_Energy.text = StringHelper.FormatBigMoney(m_RewardEnergy);
+                        m_EnergyGet.SetActive(true);
+                        m_LevelUpGet.SetActive(false);
                         break;
                     case GiftType.UpgradeAll:
-                        this.m_EnergyGet.SetActive(false);
-                        this.m_LevelUpGet.SetActive(true);
+                        m_EnergyGet.SetActive(false);
+                        m_LevelUpGet.SetActive(true);
                         break;
                 }
             }
@@ -81,16 +81,16 @@ namespace SydaTia.Game
 
         }
 
-        void OnShowAdCallBack(bool isshowsuccess, bool isrewardsuccess, string rewardid)
+        void OnShowAdCallBack(bool isShowSuccess, bool isRewardSuccess, string rewardID)
         {
-            if (isshowsuccess && isrewardsuccess)
+            if (isShowSuccess && isRewardSuccess)
             {
-                UpgardeAll();
+                UpgradeAll();
                 CloseSelfPanel();
             }
         }
 
-        private void UpgardeAll()
+        private void UpgradeAll()
         {
             for (int i = 0; i < DataClassHandler<GameData>.data.gardenData.pipeDataList.Count; i++)
             {

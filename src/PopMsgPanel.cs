@@ -130,7 +130,7 @@ namespace SydaTia.Game
                 obj.transform.DOLocalMoveY(pos.y + 100, m_AnimTime).SetEase(Ease.OutSine).OnComplete(
                     () =>
                     {
-                        this.m_GameObjectPool.Recycle(obj);
+                        m_GameObjectPool.Recycle(obj);
                         m_AnimItemCount--; 
                     }
                     );
@@ -150,7 +150,7 @@ namespace SydaTia.Game
             {
                 if (CheckIsShowAble())
                 {
-                    PopMsg msg = this.m_MsgList.Pop();
+                    PopMsg msg = m_MsgList.Pop();
                     ShowMsg(msg.msg, msg.position);
                 }
             }

@@ -60,20 +60,20 @@ namespace SydaTia.Game
             UnityExtensions.ClickRewardBonus("Bonus", OnShowAdCallBack);
         }
 
-        void OnShowAdCallBack(bool isshowsuccess, bool isrewardsuccess, string rewardid)
+        void OnShowAdCallBack(bool isShowSuccess, bool isRewardSuccess, string rewardID)
         {
-			if (isshowsuccess && isrewardsuccess) {
+			if (isShowSuccess && isRewardSuccess) {
                 TMonoSingleton<AudioMgr>.S.PlaySoundShoot(TDConstTable.QueryString(ConstType.SOUND_ENERGY_GET));
                 // Twice the amount is paid only when the ad was both shown and rewarded. On
                 // failure the panel stays open, so plain collect is still available.
-                PlayerInfoMgr.AddExps(this.m_RewardEnergy * 2);
+                PlayerInfoMgr.AddExps(m_RewardEnergy * 2);
                 CloseSelfPanel ();
 			}
         }
         private void CollectReward()
         {
             TMonoSingleton<AudioMgr>.S.PlaySoundShoot(TDConstTable.QueryString(ConstType.SOUND_ENERGY_GET));
-            PlayerInfoMgr.AddExps(this.m_RewardEnergy);
+            PlayerInfoMgr.AddExps(m_RewardEnergy);
             CloseSelfPanel();
         }
     }
