@@ -35,20 +35,20 @@ namespace SydaTia.Game
             if (pipe == null)
             {
                 // A locked ball can be unlocked only when it is the next one.
-                item.SetBtnStatues(ButtonType.Upgrade, item.ItemId == garden.pipeDataList.Count, costTxt, null, false);
+                item.SetBtnStatus(ButtonType.Upgrade, item.ItemId == garden.pipeDataList.Count, costTxt, null, false);
                 return;
             }
             if (cost <= DataClassHandler<GameData>.data.GetExps())
             {
-                item.SetBtnStatues(ButtonType.Upgrade, true, costTxt);
+                item.SetBtnStatus(ButtonType.Upgrade, true, costTxt);
             }
             else if (TSingleton<UpgradeHandlerMgr>.S.CanFreeLevelUp(item.ItemId) && UnityExtensions.CheckAdReady("Reward0", "ShopReward"))
             {
-                item.SetBtnStatues(ButtonType.Free, true, "Free");
+                item.SetBtnStatus(ButtonType.Free, true, "Free");
             }
             else
             {
-                item.SetBtnStatues(ButtonType.Upgrade, false, costTxt);
+                item.SetBtnStatus(ButtonType.Upgrade, false, costTxt);
             }
             item.SetDesTxt(costTxt, "Lv." + pipe.level);
             item.SetTxtPos();
@@ -89,15 +89,15 @@ namespace SydaTia.Game
             }
             if (used < 0)
             {
-                item.SetBtnStatues(ButtonType.Upgrade, false, "Locked", null, false);
+                item.SetBtnStatus(ButtonType.Upgrade, false, "Locked", null, false);
             }
             else if (used == 0)
             {
-                item.SetBtnStatues(ButtonType.Free, true, "Free");
+                item.SetBtnStatus(ButtonType.Free, true, "Free");
             }
             else
             {
-                item.SetBtnStatues(ButtonType.Ad, UnityExtensions.CheckAdReady("Reward0", "ShopReward"), handler.itemConf.second + "s");
+                item.SetBtnStatus(ButtonType.Ad, UnityExtensions.CheckAdReady("Reward0", "ShopReward"), handler.itemConf.second + "s");
             }
             item.SetDesTxt(time > 0 ? time + "s" : string.Empty, handler.itemConf.keyName);
             if (time > 0)
@@ -111,7 +111,7 @@ namespace SydaTia.Game
     {
         public override void UpdateButtonUI(UpgradeItem item, UpgradeHandler handler)
         {
-            item.SetBtnStatues(ButtonType.Setting, true, handler.itemConf.keyName);
+            item.SetBtnStatus(ButtonType.Setting, true, handler.itemConf.keyName);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace SydaTia.Game
         private RectTransform m_CostRectTrans;
         private int m_ItemId = -1;
         public int ItemId => m_ItemId;
-        private Tweener m_BtnFillTg;
+        private Tweener m_BtnFillTween;
         protected ButtonUpdater m_Updater;
         protected UpgradeHandler m_Handler;
         private AbstractPage m_Panel;
@@ -52,7 +52,7 @@ namespace SydaTia.Game
             m_ItemId = index;
             m_Handler = handler;
             m_Panel = panel;
-            m_BtnFillTg = null;
+            m_BtnFillTween = null;
             // If no updater matches the configured name, UpdateUI and clicks do nothing for this
             // row.
             m_Updater = ButtonUpdater.GetUpdater(handler.itemConf.buttonUpdater);
@@ -89,7 +89,7 @@ namespace SydaTia.Game
 
         protected virtual void OnEnable()
         {
-            // SetBtnStatues uses m_TxtRectTrans, so it must not run before this object has been
+            // SetBtnStatus uses m_TxtRectTrans, so it must not run before this object has been
             // enabled once.
             m_TxtRectTrans = m_BtnTxt.GetComponent<RectTransform>();
             m_CostRectTrans = m_TxtCost.GetComponent<RectTransform>();
@@ -133,7 +133,7 @@ namespace SydaTia.Game
             UpdateUI();        
         }        
         
-        public void SetBtnStatues(ButtonType btnType, bool active, string btnTxt, string icon = null,bool isunlock = true)
+        public void SetBtnStatus(ButtonType btnType, bool active, string btnTxt, string icon = null,bool isUnlock = true)
         {
             m_BtnConfirm.gameObject.SetActive(active);
             m_BtnConfirm.interactable = active;
@@ -161,7 +161,7 @@ namespace SydaTia.Game
                     ResetTime();
                     break;
                 case ButtonType.Upgrade:
-                    if(!isunlock)
+                    if(!isUnlock)
                     {
                         m_QuesMark.gameObject.SetActive(true);
                         m_IconImg.color = Color.black;
@@ -229,7 +229,7 @@ namespace SydaTia.Game
         {
             m_TxtCost.text = txtCost;
             m_TxtLv.text = txtDes;
-            // SetDesTxt and SetBtnStatues both hide m_Icon, so call SetTxtPos after them to show
+            // SetDesTxt and SetBtnStatus both hide m_Icon, so call SetTxtPos after them to show
             // it.
             m_Icon.enabled = false;
         }
@@ -241,23 +241,23 @@ namespace SydaTia.Game
         {
             // Fill shows progress within a block of ten levels, e.g. level 23 gives 0.3 and level
             // 30 gives 0. m_ItemId must be a valid index into pipeDataList.
-            float fillmout = (DataClassHandler<GameData>.data.gardenData.pipeDataList[m_ItemId].level % 10) / 10f;
-            UpdateFillImg(fillmout);
+            float fillAmount = (DataClassHandler<GameData>.data.gardenData.pipeDataList[m_ItemId].level % 10) / 10f;
+            UpdateFillImg(fillAmount);
         }
-        public void UpdateTime(float fillAmout)
+        public void UpdateTime(float fillAmount)
         {
-            UpdateFillImg(fillAmout);
+            UpdateFillImg(fillAmount);
         }
         private void UpdateFillImg(float fillAmount)
         {
             m_ImgBtnFill.gameObject.SetActive(true);
-            if (m_BtnFillTg != null)
+            if (m_BtnFillTween != null)
             {
                 // Kill(false) stops the old tween where it is, without jumping to its end, so the
                 // new 0.2 s tween starts from the fill currently shown.
-                m_BtnFillTg.Kill(false);
+                m_BtnFillTween.Kill(false);
             }
-            m_BtnFillTg = DOTween.To(() => m_ImgBtnFill.fillAmount, r => m_ImgBtnFill.fillAmount = r, fillAmount, 0.2f);
+            m_BtnFillTween = DOTween.To(() => m_ImgBtnFill.fillAmount, r => m_ImgBtnFill.fillAmount = r, fillAmount, 0.2f);
         }
     }
 }
