@@ -7,7 +7,7 @@ namespace SydaTia.Game
 {
     public class CommonResModule : AbstractModule
     {
-        private string[] Shders = { "ColorBlend", "WaterWave" };
+        private string[] m_Shaders = { "ColorBlend", "WaterWave" };
         public CommonResModule()
         {
 
@@ -24,7 +24,7 @@ namespace SydaTia.Game
             TSingleton<ResHolder>.S.AddRes("Orbitron Bold");
             TSingleton<ResHolder>.S.AddRes("Orbitron Light");
             TSingleton<ResHolder>.S.AddRes("MyriadPro-Bold");
-            HolderCommondAudio();
+            HoldCommonAudio();
 
             TSingleton<ResHolder>.S.loader.LoadSync();
         }
@@ -33,7 +33,7 @@ namespace SydaTia.Game
         /// Preloads the UI click sounds and the big, speed-up and fire sounds that are played when
         /// a boost is used.
         /// </summary>
-        private void HolderCommondAudio()
+        private void HoldCommonAudio()
         {
             SoundButton.defaultClickSound = TDConstTable.QueryString(ConstType.SOUND_BUTTON_CLICK);
             TSingleton<ResHolder>.S.AddRes(TDConstTable.QueryString(ConstType.SOUND_BENG));

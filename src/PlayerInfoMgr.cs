@@ -22,7 +22,7 @@ namespace SydaTia.Game
             return total;
         }
 
-        public static int GetTotalBouncs()
+        public static int GetTotalBounces()
         {
             int total = 0;
             foreach (PipeData pipe in DataClassHandler<GameData>.data.gardenData.pipeDataList)

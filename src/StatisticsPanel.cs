@@ -51,7 +51,7 @@ namespace SydaTia.Game
 		private void UpdateUI()
 		{
 			m_TxtTotalEnergy.text =StringHelper.FormatBigMoney(PlayerInfoMgr.GetTotalEnergy());
-			m_TxtTotalBounce.text = PlayerInfoMgr.GetTotalBouncs().ToString();
+			m_TxtTotalBounce.text = PlayerInfoMgr.GetTotalBounces().ToString();
 			m_TxtTime.text = PlayerInfoMgr.GetTotalTime();
 		}
 	}
