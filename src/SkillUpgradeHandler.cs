@@ -20,45 +20,45 @@ namespace SydaTia.Game
         public override void OnUpgradeClick(int index)
         {
             base.OnUpgradeClick(index);
-            bool isUsed = false;
+            bool isFreeUse = false;
             // The use counter rises on every click, before any ad result is known. A cancelled or
             // failed ad therefore still uses up the free first use. A keyName not listed here
-            // leaves isUsed false and goes straight to the ad.
+            // leaves isFreeUse false and goes straight to the ad.
             switch (m_Conf.keyName)
             {
                 case "AutoJump":
                     if (DataClassHandler<GameData>.data.gardenData.autoUsed == 0)
                     {
-                        isUsed = true;
+                        isFreeUse = true;
                     }
                     DataClassHandler<GameData>.data.gardenData.autoUsed += 1;
                     break;
                 case "PowerUp":
                     if (DataClassHandler<GameData>.data.gardenData.powerUsed == 0)
                     {
-                        isUsed = true;
+                        isFreeUse = true;
                     }
                     DataClassHandler<GameData>.data.gardenData.powerUsed += 1;
                     break;
                 case "SpeedUp":
                     if (DataClassHandler<GameData>.data.gardenData.speedUpUsed == 0)
                     {
-                        isUsed = true;
+                        isFreeUse = true;
                     }
                     DataClassHandler<GameData>.data.gardenData.speedUpUsed += 1;
                     break;
                 case "RadiusMax":
                     if (DataClassHandler<GameData>.data.gardenData.radiusMaxUsed == 0)
                     {
-                        isUsed = true;
+                        isFreeUse = true;
                     }
                     DataClassHandler<GameData>.data.gardenData.radiusMaxUsed += 1;
                     break;
             }
 
-            if (isUsed)
+            if (isFreeUse)
             {
-                UseSkill(m_Conf.keyName, isUsed);
+                UseSkill(m_Conf.keyName, isFreeUse);
                 return;
             }
 
@@ -79,7 +79,7 @@ namespace SydaTia.Game
             }
         }
 
-        void UseSkill(string rewardID, bool isUsed = false)
+        void UseSkill(string rewardID, bool isFreeUse = false)
         {
             // A free first use overrides the configured seconds: 180 for AutoJump and 60 for the
             // other boosts.
@@ -87,7 +87,7 @@ namespace SydaTia.Game
             switch (rewardID)
             {
                 case "AutoJump":
-                    if (isUsed)
+                    if (isFreeUse)
                     {
                         second = 180;
                     }
@@ -96,7 +96,7 @@ namespace SydaTia.Game
                     break;
                 case "PowerUp":
                     TMonoSingleton<AudioMgr>.S.PlaySoundShoot(TDConstTable.QueryString(ConstType.SOUND_FIRE));
-                    if (isUsed)
+                    if (isFreeUse)
                     {
                         second = 60;
                     }
@@ -105,7 +105,7 @@ namespace SydaTia.Game
                     TSingleton<GardenMgr>.S.OnSkillEffectCheck(SkillType.PowerUp);
                     break;
                 case "SpeedUp":
-                    if (isUsed)
+                    if (isFreeUse)
                     {
                         second = 60;
                     }
@@ -114,7 +114,7 @@ namespace SydaTia.Game
                     TSingleton<GardenMgr>.S.OnSkillEffectCheck(SkillType.SpeedUp);
                     break;
                 case "RadiusMax":
-                    if (isUsed)
+                    if (isFreeUse)
                     {
                         second = 60;
                     }

@@ -6,7 +6,7 @@ using Xunit;
 namespace SydaTia.Game.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: saved numbers, timers and the ball's landings.
+    /// The rules the game rests on: saved numbers, timers and the ball's landings.
     /// </summary>
     public class RuleTests : GameTest
     {

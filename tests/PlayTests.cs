@@ -5,9 +5,9 @@ using Xunit;
 namespace SydaTia.Game.Tests
 {
     /// <summary>
-    /// One test a job, each from the start as a player would reach it.
+    /// One test for each part of the game, each from the start as a player would reach it.
     /// </summary>
-    public class JobTests : GameTest
+    public class PlayTests : GameTest
     {
         [Fact]
         public void BallBouncesAndEachLandingScoresOverTheBall()
